@@ -120,11 +120,11 @@ namespace PolaroidPics
 
 			string sPolaroid = string.Format("<img border=0 src=\"{0}\" />" , content.Files.GetUri(_GetThumbName(content))) ;
 			// With the large copy enabled, the thumbnail is wrapped in a link to it, and the
-			// caption and extra attributes from the options are placed on the anchor as written.
+			// caption, HTML-encoded, and extra attributes from the options, as written, are placed on the anchor.
 			if ( bUseBigPhoto )
 			{
 				string sPublishUrl = string.Format("<a href=\"{0}\" title=\"{1}\" {2}>{3}</a>",
-					content.Files.GetUri(_Get8x6Friendly(sFile)),sCaption, sBigPhotoExtra, sPolaroid);
+					content.Files.GetUri(_Get8x6Friendly(sFile)),System.Net.WebUtility.HtmlEncode(sCaption), sBigPhotoExtra, sPolaroid);
 
 				sHtmlContent =sPublishUrl;
 			}
@@ -193,6 +193,8 @@ namespace PolaroidPics
 				content.Files.AddImage(_GetThumbName(content), img, ImageFormat.Png);
 			else
 				content.Files.AddImage(_GetThumbName(content), img, this._FormatFromExt(sFile));
+			img.Dispose();
+			fnt.Dispose();
 
 			// The large copy depends only on the source path and the LongEdge option, so it is
 			// built once per content item and not rebuilt on later edits.
@@ -201,6 +203,7 @@ namespace PolaroidPics
 				int nSz = m_opt.GetInt("Options.BigPhoto.LongEdge",800);
 				Image img2 = ImageMaker.SizePhoto(sPath, nSz);
 				content.Files.AddImage(f2, img2, this._FormatFromExt(sFile));
+				img2.Dispose();
 			}
 			
 		}

@@ -41,10 +41,11 @@ public class PluginTests : ISmartContentEditorSite
 		sideBar.SelectedContent = content;
 		opt["BgColor"] = Color.Transparent.ToArgb().ToString();
 		sideBar.OnOptionsChanged();
+		content.Properties["Title"] = "Say \"hi\"";
 
 		Assert.True(content.Contains("beach.png") && content.Contains("beach-8x6.jpg"));
 		string sImg = "<img border=0 src=\"" + content.GetUri("beach.png") + "\" />";
-		Assert.Equal("<a href=\"" + content.GetUri("beach-8x6.jpg") + "\" title=\"\" rel=\"thumbnail\">" + sImg + "</a>", plugin.GeneratePublishHtml(content, null));
+		Assert.Equal("<a href=\"" + content.GetUri("beach-8x6.jpg") + "\" title=\"Say &quot;hi&quot;\" rel=\"thumbnail\">" + sImg + "</a>", plugin.GeneratePublishHtml(content, null));
 		opt["Options.BigPhoto.Included"] = "False";
 		Assert.Equal(sImg, plugin.GeneratePublishHtml(content, null));
 	}
