@@ -59,11 +59,12 @@ namespace PolaroidPics
 					g.FillRectangle(Brushes.White, 0, 0, nWidth, nHeight);
 					g.DrawImage(photo, nMargin, nMargin, photo.Width, photo.Height);
 					if ( sCaption != null )
-					{
-						StringFormat sf = new StringFormat();
-						sf.Alignment = sf.LineAlignment = StringAlignment.Center;
-						g.DrawString(sCaption, fnt, new SolidBrush(text), new RectangleF(0, nMargin + photo.Height, nWidth, 3 * nMargin), sf);
-					}
+						using (StringFormat sf = new StringFormat())
+						using (Brush brush = new SolidBrush(text))
+						{
+							sf.Alignment = sf.LineAlignment = StringAlignment.Center;
+							g.DrawString(sCaption, fnt, brush, new RectangleF(0, nMargin + photo.Height, nWidth, 3 * nMargin), sf);
+						}
 				}
 				return bmp;
 			}
