@@ -230,7 +230,7 @@ namespace PolaroidPics
 		public override SmartContentEditor CreateEditor(ISmartContentEditorSite es)
 		{
 			// Handlers are added each time an editor is created, with no matching removal.
-			m_sideBar.ContentEdited += new System.EventHandler(this.sce_ContentEdited);
+			m_sideBar.ContentEdited += new System.EventHandler(this.m_sideBar_ContentEdited);
 			m_sideBar.SelectedContentChanged+= new EventHandler(m_sideBar_SelectedContentChanged);
 			m_sideBar.EditorSite = es;
 
@@ -243,7 +243,7 @@ namespace PolaroidPics
 		}
 			
 
-		private void sce_ContentEdited(object sender, EventArgs e)
+		private void m_sideBar_ContentEdited(object sender, EventArgs e)
 		{
 			Console.Out.WriteLine("OnContentEdited");
 			m_sideBar.EditorSite.UpdateStatusBar("Rebuilding Image");
