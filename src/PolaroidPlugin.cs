@@ -179,7 +179,7 @@ namespace PolaroidPics
 			bool bShowTitle = content.Properties.GetBoolean(POLAROID_PROP_SHOW_TITLE, false);
 			
 			//Make Polaroid
-			string f2 = _Get8x6Friendly(sFile);
+			string sBigFile = _Get8x6Friendly(sFile);
 			Image img = ImageMaker.CreatePolaroid(sPath, nLong,nMargin,nTilt, bShowTitle ? sCaption : null, bg,text, fnt);
 
 			//Remove preview
@@ -198,12 +198,12 @@ namespace PolaroidPics
 
 			// The large copy depends only on the source path and the LongEdge option, so it is
 			// built once per content item and not rebuilt on later edits.
-			if ( !content.Files.Contains(f2) )
+			if ( !content.Files.Contains(sBigFile) )
 			{
 				int nSz = m_opt.GetInt("Options.BigPhoto.LongEdge",800);
-				Image img2 = ImageMaker.SizePhoto(sPath, nSz);
-				content.Files.AddImage(f2, img2, this._FormatFromExt(sFile));
-				img2.Dispose();
+				Image imgBig = ImageMaker.SizePhoto(sPath, nSz);
+				content.Files.AddImage(sBigFile, imgBig, this._FormatFromExt(sFile));
+				imgBig.Dispose();
 			}
 			
 		}
