@@ -123,10 +123,8 @@ namespace PolaroidPics
 			// caption, HTML-encoded, and extra attributes from the options, as written, are placed on the anchor.
 			if ( bUseBigPhoto )
 			{
-				string sPublishUrl = string.Format("<a href=\"{0}\" title=\"{1}\" {2}>{3}</a>",
+				sHtmlContent = string.Format("<a href=\"{0}\" title=\"{1}\" {2}>{3}</a>",
 					content.Files.GetUri(_Get8x6Friendly(sFile)),System.Net.WebUtility.HtmlEncode(sCaption), sBigPhotoExtra, sPolaroid);
-
-				sHtmlContent =sPublishUrl;
 			}
 			else
 				sHtmlContent = sPolaroid;
