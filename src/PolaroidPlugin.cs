@@ -63,7 +63,7 @@ namespace PolaroidPics
 				ofd.FilterIndex = 0;
 
 				ofd.RestoreDirectory = false;
-				ofd.InitialDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+				ofd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
 				ofd.Multiselect = false;
 				ofd.Title = "Browse for picture";
 
@@ -80,7 +80,7 @@ namespace PolaroidPics
 
 				// Defaults must be copied into the new content before _BuildImage reads tilt,
 				// size, margin, font and colors from it.
-				PolaroidPics.OptionsForm.SetDefaults(newContent, m_opt);
+				OptionsForm.SetDefaults(newContent, m_opt);
 
 				
 				_BuildImage(newContent);
@@ -228,7 +228,7 @@ namespace PolaroidPics
 		public override SmartContentEditor CreateEditor(ISmartContentEditorSite es)
 		{
 			// Handlers are added each time an editor is created, with no matching removal.
-			m_sideBar.ContentEdited += new System.EventHandler(this.m_sideBar_ContentEdited);
+			m_sideBar.ContentEdited += new EventHandler(this.m_sideBar_ContentEdited);
 			m_sideBar.SelectedContentChanged+= new EventHandler(m_sideBar_SelectedContentChanged);
 			m_sideBar.EditorSite = es;
 
