@@ -69,9 +69,9 @@ namespace PolaroidPics
 
 			}
 
-			DialogResult dlg = ofd.ShowDialog(dialogOwner);
+			DialogResult result = ofd.ShowDialog(dialogOwner);
 
-			if ( dlg == DialogResult.OK )
+			if ( result == DialogResult.OK )
 			{
 				// FileName feeds the stored file names and Path is used to read the source image,
 				// so both are set before the defaults are applied and the image is built.
@@ -86,7 +86,7 @@ namespace PolaroidPics
 				_BuildImage(newContent);
 			}
 
-			return dlg;
+			return result;
 		}
 		public override void EditOptions(IWin32Window dialogOwner)
 		{
